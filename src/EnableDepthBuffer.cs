@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class EnableDepthBuffer : MonoBehaviour
+{
+    void Start()
+    {
+        Camera.main.depthTextureMode = DepthTextureMode.Depth;
+    }
+}

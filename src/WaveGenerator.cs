@@ -1,0 +1,5 @@
+using UnityEngine;
+public class WaveGenerator : MonoBehaviour {
+    void GenerateWave(int waveNum) {
+    }
+}
