@@ -128,11 +128,10 @@ public class BOOM : MonoBehaviour
     {
         if (bomb > 0 && explode)
         {
-            // bomb is cleared before it is copied to strength, so the spawned blast always gets
-            // strength 0.
-            bomb = 0;
+            // The blast takes the ball's bomb level as its strength before the ball clears it.
             GameObject newBombExplode = Instantiate(bombExplode, transform.position, Quaternion.identity);
             newBombExplode.GetComponent<BombExplode>().strength = this.bomb;
+            bomb = 0;
             GetComponent<MeshRenderer>().material.SetTexture("_Diffuse", ballTex);
         }
 
@@ -257,9 +256,9 @@ public class BOOM : MonoBehaviour
                             if (co.GetComponent<Knockback>())
                             {
                                 co.GetComponent<Knockback>().knockbackDir = cannonRotation;
-                                // Knockback force is read from the BOOM component on the object
-                                // named Player, not from this ball.
-                                co.GetComponent<Knockback>().force = GameObject.Find("Player").GetComponent<BOOM>().knockback;
+                                // The force is the player's knockback, which every player ball
+                                // carries.
+                                co.GetComponent<Knockback>().force = GameObject.Find("Player").GetComponent<FIRE2>().knockback;
                             }
                             else
                             {
@@ -317,7 +316,7 @@ public class BOOM : MonoBehaviour
                         if(co.GetComponent<Knockback>())
                         {
                             co.GetComponent<Knockback>().knockbackDir = cannonRotation;
-                            co.GetComponent<Knockback>().force = GameObject.Find("Player").GetComponent<BOOM>().knockback;
+                            co.GetComponent<Knockback>().force = GameObject.Find("Player").GetComponent<FIRE2>().knockback;
                         }
                         else
                         {

@@ -21,7 +21,7 @@ public class Barrel : MonoBehaviour
         explodeTime = 3f;
     }
 
-    void update()
+    void Update()
     {
         ExplodeTimer();
     }

@@ -12,9 +12,9 @@ public class BombExplode : MonoBehaviour {
     public int strength = 1;
     int i = 5;
 
-    private void Awake()
+    private void Start()
     {
-        // A strength-2 blast is 50% larger.
+        // A strength-2 blast is 50% larger. Read in Start, after the spawner has set strength.
         if (strength == 2) { transform.localScale *= 1.5f; } 
     }
 

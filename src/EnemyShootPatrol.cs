@@ -61,9 +61,9 @@ public class EnemyShootPatrol : MonoBehaviour {
         }
         else
         {
-            // This second search reuses closest, which already holds the best distance. So no
-            // other waypoint can win, and the result is never passed to the agent.
+            // The second search starts afresh and sends the agent to the nearest other waypoint.
             moveToPoint = waypoints[0];
+            closest = 100f;
 
             foreach (GameObject g in waypoints)
             {
@@ -73,6 +73,9 @@ public class EnemyShootPatrol : MonoBehaviour {
                     moveToPoint = g;
                 }
             }
+
+            agent.SetDestination(moveToPoint.transform.position);
+            lastPoint = moveToPoint;
         }
     }
 }

@@ -50,9 +50,9 @@ public class MapGenerator : MonoBehaviour
   void DestroyMap()
   {
     foreach (Hex hex in hexList) Destroy(hex.tile);
-    // This throws if no "Merged Meshes" child exists, because Find returns null before any merge
-    // has run.
-    Destroy(transform.Find("Merged Meshes").gameObject);
+    // The merged mesh exists only once a merge has run.
+    Transform merged = transform.Find("Merged Meshes");
+    if (merged) Destroy(merged.gameObject);
     hexList.Clear();
   }
   void CreateSeed()

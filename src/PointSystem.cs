@@ -34,8 +34,7 @@ public class PointSystem : MonoBehaviour {
 		sunks = 0;
 		PointModifier (points);
 		UpdatePoints ();
-		// This read key has a trailing space, unlike the key ShipsSunk writes.
-		shipsSunk = PlayerPrefs.GetInt ("Ships Sunk ", shipsSunk);
+		shipsSunk = PlayerPrefs.GetInt ("Ships Sunk", shipsSunk);
 		highScore = PlayerPrefs.GetInt ("highscore", highScore);
 	}
 	
