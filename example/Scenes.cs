@@ -272,7 +272,11 @@ public static class Scenes
             tower.spawnChecker = p.spawnChecker;
             tower.emergeTime = 1;
             tower.rotationSpeed = 2;
-            tower.flamethrower = Obj("Flamethrower", e, 0, 1, 2);
+            // Risen, it stands 2 below the water, so its body and flame reach up to the ships.
+            var body = e.GetComponent<BoxCollider>();
+            body.size = new Vector3(1.2f, 4, 1.2f);
+            body.center = new Vector3(0, 2, 0);
+            tower.flamethrower = Obj("Flamethrower", e, 0, 3, 2);
             Flame(tower.flamethrower);
         });
     }
@@ -286,7 +290,7 @@ public static class Scenes
     }
 
     // ---- scene 1 ----
-    static void BuildGame()
+    public static void BuildGame()
     {
         Buttons.Clear();
         var p = MakePrefabs();
@@ -299,7 +303,12 @@ public static class Scenes
         var cam = Camera("Main Camera", -6, 22, -14);
         cam.transform.LookAt(player.transform);
         cam.AddComponent<CameraShake>();
-        cam.AddComponent<CameraFollow>();
+        // CameraShake sets the camera's local position every Update, so CameraFollow moves a rig
+        // that holds it: otherwise the follow would undo the shake, and the camera would stand at
+        // its start during Update, where touches and the mouse are projected.
+        var rig = Obj("CameraRig");
+        rig.AddComponent<CameraFollow>();
+        cam.transform.parent = rig.transform;
 
         Box(player, 1.5f, 2, 3, 1).isTrigger = true;
         Sound(player);
@@ -450,6 +459,8 @@ public static class Scenes
         Buttons["Share"] = new KeyValuePair<GameObject, Action>(share.gameObject, share.Button);
         var rate = Button("Rate", retry, null).AddComponent<RateButton>();
         Buttons["Rate"] = new KeyValuePair<GameObject, Action>(rate.gameObject, rate.Rate);
+        // UIRetryEnable grows it in from nothing.
+        retry.transform.localScale = Vector3.zero;
         retry.SetActive(false);
         var treasureUi = Obj("UITreasure");
         Obj("Chest", Obj("Holder", treasureUi));
@@ -505,7 +516,7 @@ public static class Scenes
         for (int i = 0; i < 3; i++) map.tiles.Add(Tile("Tile" + i));
     }
 
-    static GameObject Tile(string name)
+    public static GameObject Tile(string name)
     {
         var tile = Art(Obj(name));
         tile.tag = "Terrain";

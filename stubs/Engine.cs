@@ -50,7 +50,7 @@ namespace UnityEngine
         static void Load(Scene s)
         {
             pendingScene = null;
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects.ToArray()) MarkDestroyed(go);
             objects.Clear();
             coroutines.Clear();
             destroys.Clear();
@@ -66,7 +66,7 @@ namespace UnityEngine
         /// <summary>Clears every object, the time, the input and the errors, for a fresh start.</summary>
         public static void Reset()
         {
-            foreach (var go in objects) go.destroyed = true;
+            foreach (var go in objects.ToArray()) MarkDestroyed(go);
             objects.Clear(); coroutines.Clear(); destroys.Clear(); Errors.Clear();
             Physics.Clear();
             pendingScene = null;
