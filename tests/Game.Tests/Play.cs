@@ -26,6 +26,10 @@ public static class Play
         Fresh();
         PlayerPrefs.SetInt("tut", tut);
         Host.LoadScene(index);
+        // Past the tutorial the map's seed is the clock's, and it reseeds every random draw after
+        // it, so the runs would not repeat: there the tests sail an open sea.
+        var map = GameObject.Find("Map");
+        if (tut != 0 && map != null) map.GetComponent<NewMapGenerator>().enabled = false;
     }
 
     /// <summary>Loads a small scene that the test builds, under the given name.</summary>
