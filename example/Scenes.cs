@@ -320,7 +320,8 @@ public static class Scenes
 
         var movement = player.AddComponent<PlayerMovement>();
         movement.turnSpeed = 1.5f;
-        movement.maxSpeed = 5;
+        // Slow enough that a drop, trailing the ship by speed / 1.9, comes within 2 and settles.
+        movement.maxSpeed = 3.5f;
         movement.tiltCurve = new AnimationCurve(new Keyframe(-1.5f, 12), new Keyframe(1.5f, -12));
 
         var omni = Obj("OmniCannon", player, 0, 1);

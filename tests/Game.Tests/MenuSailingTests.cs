@@ -276,10 +276,10 @@ public class MenuSailingTests
         SlipStreamLane();
         var ship = Play.Get<PlayerMovement>("Player");
         Play.Do("wait 2");
-        Assert.InRange(ship.curSpeed, 4.8f, 5);
+        Assert.InRange(ship.curSpeed, 3.3f, 3.5f);
         Play.Do("wait 2.5");
         Assert.Equal(3, ship.slipBoost);
-        Assert.True(ship.curSpeed > 5.5f);
+        Assert.True(ship.curSpeed > 4);
         Play.Do("wait 2.5");
         Assert.Equal(0, ship.slipBoost);
         Play.Do("key D 1");

@@ -33,7 +33,7 @@ public class PickupScoreTests
     [Fact]
     public void P1_SinkingEnemyDropsAtRateAndTreasureFallsSettlesFarAwayIsListedAndSinksAway()
     {
-        var ship = Game();
+        var ship = Game(stop: false);
         var drops = Play.Get<DropManager>("Managers");
         // Flame and barrel kills call DropTreasure: a pickup at dropRate percent, once, where the enemy sank.
         drops.dropRate = 0;
@@ -49,6 +49,7 @@ public class PickupScoreTests
 
         // The wave manager's drop: the checker hands a treasure on, which starts high above the ship.
         drops.Drop();
+        var from = ship.transform.position;
         Host.Run(0.3f);
         Assert.Equal(0, Count("DropChecker(Clone)"));
         var treasure = GameObject.FindGameObjectWithTag("Treasure");
@@ -60,7 +61,7 @@ public class PickupScoreTests
         Assert.Contains(treasure, drops.pickups);
         // It stops short of its spot, within 2: each step inside 2 slows it down three times.
         Assert.InRange(spot.y, 1, 3);
-        Assert.True(Vector3.Distance(new Vector3(spot.x, 0, spot.z), ship.transform.position) >= 28);
+        Assert.True(Vector3.Distance(new Vector3(spot.x, 0, spot.z), from) >= 28);
         Host.Run(3.3f);
         Assert.Equal(spot, treasure.transform.position);
         Host.Run(0.6f);
@@ -145,7 +146,7 @@ public class PickupScoreTests
         Assert.Equal(1, spike.localScale.x, 2);
         Assert.True(move.curSpeed > 6);
         Host.Run(5.5f);
-        Assert.Equal(5, move.maxSpeed);
+        Assert.Equal(3.5f, move.maxSpeed);
         Assert.False(spike.GetComponent<BoxCollider>().enabled || spike.GetComponent<ParticleSystem>().isPlaying);
         Assert.True(spike.localScale.x < 0.01f);
         Assert.Empty(Host.Errors);

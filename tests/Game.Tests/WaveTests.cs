@@ -159,8 +159,8 @@ public class WaveTests
 
         Pick(1, "Alchemist"); Assert.Equal(0.2f, fire.knockback);
         Pick(1, "Alchemist II"); Assert.Equal(0.3f, fire.knockback);
-        Pick(1, "Bucaneer"); Assert.Equal(6, move.maxSpeed, 4);
-        Pick(1, "Buccaner II"); Assert.Equal(6.5f, move.maxSpeed, 4);
+        Pick(1, "Bucaneer"); Assert.Equal(4.5f, move.maxSpeed, 4);
+        Pick(1, "Buccaner II"); Assert.Equal(5, move.maxSpeed, 4);
         Pick(1, "Shipwright");
         foreach (var name in new[] { "FrontShield", "RightShield", "LeftShield" })
         {
@@ -188,11 +188,11 @@ public class WaveTests
         Pick(5, "Captain II"); Assert.Equal(15, fire.ballSpeed, 4); Assert.Equal(0.2025f, fire.gravity, 4);
         Assert.NotSame(manager.goldPanel, Panel());
         Pick(5, "Ghost"); Assert.True(fire.ghost);
-        Pick(5, "Swashbuckler"); Assert.Equal(10, fire.ballSpeed, 4); Assert.Equal(0.10125f, fire.gravity, 4); Assert.Equal(9.5f, move.maxSpeed, 4);
+        Pick(5, "Swashbuckler"); Assert.Equal(10, fire.ballSpeed, 4); Assert.Equal(0.10125f, fire.gravity, 4); Assert.Equal(8, move.maxSpeed, 4);
         Pick(5, "Scallywag"); Assert.True(fire.oracle);
         Pick(5, "Twins"); Assert.True(fire.twinShot);
-        Pick(5, "Magician"); Assert.Equal(Vector3.one * 0.5f, move.transform.localScale); Assert.Equal(9.25f, move.maxSpeed, 4);
-        Pick(5, "Corsair"); Assert.Equal(0.87f, fire.cannonCool, 4); Assert.Equal(8.5f, move.maxSpeed, 4);
+        Pick(5, "Magician"); Assert.Equal(Vector3.one * 0.5f, move.transform.localScale); Assert.Equal(7.75f, move.maxSpeed, 4);
+        Pick(5, "Corsair"); Assert.Equal(0.87f, fire.cannonCool, 4); Assert.Equal(7, move.maxSpeed, 4);
 
         Pick(9, "Quartermaster II"); Assert.Equal(3, fire.reloadSlots); Assert.True(Play.Get<Image>("CannonballIndicator3").enabled);
         Assert.Equal("Blimey! This'll be the last hand we can fit on board.", Message());
