@@ -92,7 +92,7 @@ public class EnemyAI : MonoBehaviour
             Debug.DrawRay(transform.position, right.normalized * rayDistance);
             rightRayTouch = true;
             avoidingRight = true;
-            transform.Rotate(Vector3.up, currentAvoidingSpeed * Time.deltaTime);
+            transform.Rotate(Vector3.up, -currentAvoidingSpeed * Time.deltaTime);
             crashing = true;
         }
         else
@@ -104,8 +104,8 @@ public class EnemyAI : MonoBehaviour
         {
             Debug.DrawRay(transform.position, left.normalized * rayDistance);
             leftRayTouch = true;
-            // Rotating around -up by a negative angle gives the same turn as Rotate(up, +angle),
-            // so the left branch turns the same way as the right.
+            // Rotating around -up by a negative angle turns right, away from what the left ray
+            // touches; the right branch turns left.
             transform.Rotate(-Vector3.up, -currentAvoidingSpeed * Time.deltaTime);
             avoidingLeft = true;
             crashing = true;
@@ -130,7 +130,7 @@ public class EnemyAI : MonoBehaviour
             Debug.DrawRay(transform.position, rightAngle.normalized * rayDistance);
             rightRayTouch = true;
             avoidingRight = true;
-            transform.Rotate(Vector3.up, currentAvoidingSpeed * Time.deltaTime);
+            transform.Rotate(Vector3.up, -currentAvoidingSpeed * Time.deltaTime);
             crashing = true;
         }
         else
@@ -198,7 +198,7 @@ public class EnemyAI : MonoBehaviour
             Debug.DrawRay(transform.position, right.normalized * rayDistance);
             rightRayTouch = true;
             avoidingRight = true;
-            transform.Rotate(Vector3.up, currentAvoidingSpeed * Time.deltaTime);
+            transform.Rotate(Vector3.up, -currentAvoidingSpeed * Time.deltaTime);
             crashing = true;
         }
         else

@@ -191,7 +191,7 @@ public class CannonTests
         Play.Scene(1, tut: 0);
         Play.Do("wait 0.1");
         var p = Player.position;
-        // Two sloops sail at the player ahead of them: one with an enemy to its left, one with a rock.
+        // Sloops sail at the player ahead of them: one with an enemy to its left, one with a rock.
         var byEnemy = Enemy(0, p + new Vector3(0, 0, -25)).transform;
         Target(byEnemy.position + new Vector3(-1.5f, 0, 5.5f));
         var byRock = Enemy(0, p + new Vector3(0, 0, -45)).transform;
@@ -199,9 +199,13 @@ public class CannonTests
         var plain = Enemy(0, p + new Vector3(0, 0, -65)).transform;
         // One facing across the lane, far behind.
         var away = Enemy(0, p + new Vector3(0, 0, -85), 90).transform;
+        // And one with an enemy to its right, which turns the other way.
+        var byRight = Enemy(0, p + new Vector3(0, 0, -105)).transform;
+        Target(byRight.position + new Vector3(1.5f, 0, 5.5f));
         float rockTurn = 0;
         for (int i = 0; i < 20; i++) { Host.Frame(); rockTurn = System.Math.Max(rockTurn, byRock.eulerAngles.y); }
         Assert.InRange(byEnemy.eulerAngles.y, 10, 30);
+        Assert.InRange(Mathf.DeltaAngle(0, byRight.eulerAngles.y), -30, -10);
         Assert.InRange(rockTurn, 2, 30);
         Assert.Equal(0, plain.eulerAngles.y, 1);
         Play.Do("wait 3");
