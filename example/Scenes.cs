@@ -349,7 +349,7 @@ public static class Scenes
 
         var wayPoint = Obj("WayPoint", Obj("WayPointHolder", player), 0, 0, 8);
         wayPoint.tag = "WayPoint";
-        var hookSpawn = Obj("PickupHookSpawn", player, 0, 2);
+        Obj("PickupHookSpawn", player, 0, 2);
 
         var ramParts = Obj("Ram", player, 0, 0.5f, 2);
         var ramPart = Art(Obj("RamSpike", ramParts));

@@ -106,9 +106,7 @@ namespace UnityEngine
         public static float GetFloat(string key) => Get(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static bool HasKey(string key) { lock (values) { Load(); return values.ContainsKey(key); } }
         public static void DeleteAll() { lock (values) { Load(); values.Clear(); Write(); } }
-        public static void Save() { lock (values) { Load(); Write(); } }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
