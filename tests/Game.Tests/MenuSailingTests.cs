@@ -14,13 +14,12 @@ public class MenuSailingTests
     static float HolderYaw => Mathf.DeltaAngle(0, GameObject.Find("WayPointHolder").transform.localRotation.eulerAngles.y);
     static float Heading => Mathf.DeltaAngle(0, GameObject.Find("Player").transform.eulerAngles.y);
     static Touch T(int id, TouchPhase phase, float x, float y) => new Touch { fingerId = id, phase = phase, position = new Vector2(x, y) };
-    // Open sea: no waves, and no map (with tut 1 its seed is the clock's), so nothing stops the ship.
+    // Open sea (Play.Scene leaves out the map past the tutorial) and no waves, so nothing stops the ship.
     static void Sail()
     {
         Play.Scene(1);
         Play.Get<WaveManager>("Managers").enabled = false;
         Host.Frame();
-        foreach (var tile in GameObject.FindGameObjectsWithTag("Terrain")) Object.Destroy(tile);
     }
     static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f) => Assert.True(Vector3.Distance(expected, actual) < tolerance, expected + " != " + actual);
 
