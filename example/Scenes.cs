@@ -324,12 +324,16 @@ public static class Scenes
         movement.maxSpeed = 3.5f;
         movement.tiltCurve = new AnimationCurve(new Keyframe(-1.5f, 12), new Keyframe(1.5f, -12));
 
+        // One "C1", two "C2" and three "C3" muzzles side by side: Cannoneer switches on the C2s and
+        // Cannoneer II the C3s.
         var omni = Obj("OmniCannon", player, 0, 1);
-        foreach (var muzzle in new[] { "C1", "C2", "C3" })
+        string[] muzzles = { "C1", "C2", "C2", "C3", "C3", "C3" };
+        float[] sides = { 0, -0.25f, 0.25f, -0.4f, 0, 0.4f };
+        for (int i = 0; i < muzzles.Length; i++)
         {
-            var m = Obj(muzzle, omni, 0, 0, 0.8f);
+            var m = Obj(muzzles[i], omni, sides[i], 0, 0.8f);
             Obj("CannonEffect", m).AddComponent<CannonEffectController>();
-            m.SetActive(muzzle == "C1");
+            m.SetActive(i == 0);
         }
         var fire = player.AddComponent<FIRE2>();
         fire.oCannon = omni.transform;

@@ -256,14 +256,15 @@ public class BOOM : MonoBehaviour
                             if (co.GetComponent<Knockback>())
                             {
                                 co.GetComponent<Knockback>().knockbackDir = cannonRotation;
-                                // The force is the player's knockback, which every player ball
-                                // carries.
-                                co.GetComponent<Knockback>().force = GameObject.Find("Player").GetComponent<FIRE2>().knockback;
+                                // The force is this ball's knockback, which FIRE2 gives every
+                                // player ball.
+                                co.GetComponent<Knockback>().force = knockback;
                             }
                             else
                             {
                                 co.gameObject.AddComponent(typeof(Knockback));
                                 co.GetComponent<Knockback>().knockbackDir = cannonRotation;
+                                co.GetComponent<Knockback>().force = knockback;
                             }
 
                             co.GetComponent<EnemyDeath>().isKnocked = true;
@@ -280,7 +281,7 @@ public class BOOM : MonoBehaviour
                     }
                     else if (bomb > 0)
                     {
-                        Instantiate(bombExplode, transform.position, Quaternion.identity);
+                        Instantiate(bombExplode, transform.position, Quaternion.identity).GetComponent<BombExplode>().strength = bomb;
                     }
                 }
                
@@ -316,12 +317,13 @@ public class BOOM : MonoBehaviour
                         if(co.GetComponent<Knockback>())
                         {
                             co.GetComponent<Knockback>().knockbackDir = cannonRotation;
-                            co.GetComponent<Knockback>().force = GameObject.Find("Player").GetComponent<FIRE2>().knockback;
+                            co.GetComponent<Knockback>().force = knockback;
                         }
                         else
                         {
                             co.gameObject.AddComponent(typeof(Knockback));
                             co.GetComponent<Knockback>().knockbackDir = cannonRotation;
+                            co.GetComponent<Knockback>().force = knockback;
                         }
                         
                         co.GetComponent<EnemyDeath>().isKnocked = true;

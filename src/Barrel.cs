@@ -78,6 +78,8 @@ public class Barrel : MonoBehaviour
 
     public void Explode()
     {
+        // The radius of 5 marks a barrel that has gone off; it explodes once.
+        if (myCollider.radius == 5) return;
 
         // Destruction waits two seconds, which is how long the enlarged radius keeps dealing
         // damage.

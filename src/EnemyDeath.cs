@@ -1,6 +1,7 @@
 #pragma warning disable 127
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.AI;
@@ -219,7 +220,8 @@ public class EnemyDeath : MonoBehaviour {
 
             // Add Rigidbody to the mesh
           
-            foreach (Transform child in mesh.transform) {
+            // A copy of the children, as each detach takes a part out of the list.
+            foreach (Transform child in mesh.transform.Cast<Transform>().ToList()) {
                 // Random.Range with int arguments excludes the maximum, so value is 1 or 2. That
                 // gives each part about a 50% chance to detach.
                 int value = Random.Range(1, 3);

@@ -82,7 +82,14 @@ public class FIRE2 : MonoBehaviour {
                     // Fire function passing in gameobject
                     Fire(oCannon);
 
+                    // If the cannon is able to fire in both directions, a second shot fires in the opposite direction
+                    if (twinShot) {
+                        oCannon.Rotate(0, 180, 0);
+                        Fire(oCannon);
+                    }
+
                     // New cooldown time for the fired cannon gets set for the lowest cooldown integer the function returns
+                    oCannonBuffer = cannonBuffer;
                     oCannonCool[CheckLowestCooldown()] = cannonCool;
                 }
             }

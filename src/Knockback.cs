@@ -14,8 +14,8 @@ public class Knockback : MonoBehaviour
     }
 
     private void Awake() {
-        // Needs an active object named "cannonball(Clone)" when this is added; force comes from
-        // it.
+        // Needs an active object named "cannonball(Clone)" when this is added; the ball that adds
+        // this then sets force to its own knockback.
         force = GameObject.Find("cannonball(Clone)").GetComponent<BOOM>().knockback;
         // Avoidance is off and the radius small while the push plays, then restored once it ends.
         GetComponent<NavMeshAgent>().obstacleAvoidanceType = ObstacleAvoidanceType.NoObstacleAvoidance;

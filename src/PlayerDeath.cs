@@ -2,6 +2,7 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine.SceneManagement;
 
 
@@ -249,7 +250,8 @@ public class PlayerDeath : MonoBehaviour {
 		yield return new WaitForSeconds(0.4f);
 
 
-		foreach (Transform child in mesh.transform) 
+		// A copy of the children, as each detach takes a part out of the list.
+		foreach (Transform child in mesh.transform.Cast<Transform>().ToList()) 
 		{
 			// The int Random.Range excludes the upper bound, so r is always 1 and every child is
 			// detached.

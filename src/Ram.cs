@@ -14,7 +14,8 @@ public class Ram : MonoBehaviour {
 	// Use this for initialization
 	void Awake () 
 	{
-		// The speed is cached before any ram, so it can be restored when the ram ends.
+		// The speed is cached before any ram, and again as each ram starts, so it can be restored
+		// when the ram ends.
 		maxSpeed = GetComponent<PlayerMovement>().maxSpeed;
 		foreach (Transform part in ram)
 		{
@@ -50,6 +51,7 @@ public class Ram : MonoBehaviour {
 						part.GetComponent<ParticleSystem>().Play();
 					}
 				}
+				maxSpeed = GetComponent<PlayerMovement>().maxSpeed;
 				GetComponent<PlayerMovement>().maxSpeed = 8f;
 			}
 

@@ -7,7 +7,9 @@ using UnityEngine;
 /// </summary>
 public class TimeTracker : MonoBehaviour
 {
-    public float sessionTime;
+    // The save point outlives a scene load; each start of the program begins it at 0, as the real
+    // time since startup does.
+    public static float sessionTime;
     public float totalTime;
     float lowestFPS = 1000;
     bool update = true;

@@ -472,7 +472,8 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
 
-        internal static void Hold(KeyCode key, bool on) { if (on) held.Add(key); else held.Remove(key); }
+        // A key released is no longer held before, so holding it again is a new press.
+        internal static void Hold(KeyCode key, bool on) { if (on) held.Add(key); else { held.Remove(key); heldBefore.Remove(key); } }
         internal static void BeginFrame()
         {
             down.Clear();

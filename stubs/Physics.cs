@@ -224,19 +224,19 @@ namespace UnityEngine
             foreach (var p in now)
             {
                 bool was = prev.Contains(p);
-                // A handler earlier in this pass may have removed either side.
-                if (!p.a.Live || !p.b.Live) { if (was) next.Add(p); continue; }
                 next.Add(p);
+                // Each side hears of the contact while its own object is active, whatever a handler
+                // earlier in this pass did to the other side.
                 if (p.Trigger)
                 {
                     string m = was ? "OnTriggerStay" : "OnTriggerEnter";
-                    Host.Send(p.a.gameObject, m, p.b);
-                    if (p.a.Live && p.b.Live) Host.Send(p.b.gameObject, m, p.a);
+                    if (Alive(p.a.gameObject)) Host.Send(p.a.gameObject, m, p.b);
+                    if (Alive(p.b.gameObject)) Host.Send(p.b.gameObject, m, p.a);
                 }
                 else if (!was)
                 {
-                    Host.Send(p.a.gameObject, "OnCollisionEnter", new Collision(p.b));
-                    if (p.a.Live && p.b.Live) Host.Send(p.b.gameObject, "OnCollisionEnter", new Collision(p.a));
+                    if (Alive(p.a.gameObject)) Host.Send(p.a.gameObject, "OnCollisionEnter", new Collision(p.b));
+                    if (Alive(p.b.gameObject)) Host.Send(p.b.gameObject, "OnCollisionEnter", new Collision(p.a));
                 }
             }
             touching = next;

@@ -38,14 +38,25 @@ public class CannonTests
         return e.GetComponent<EnemyDeath>();
     }
 
+    // A ball of the pool fired by an enemy.
+    static BOOM EnemyBall(Vector3 at, Vector3 heading)
+    {
+        var ball = ObjectPooler.current.GetPooledObject().GetComponent<BOOM>();
+        ball.transform.position = at;
+        ball.cannonRotation = heading;
+        ball.gameObject.SetActive(true);
+        return ball;
+    }
+
     [Fact]
     public void C1_SwipeTapAndKeyFirePooledBallsWithinTheReloadSlotsAndBuffer()
     {
         Play.Scene(1, tut: 0);
         Play.Do("wait 0.5");
         var slot = GameObject.Find("CannonballIndicator1");
-        Play.Do("drag 0 540 900 540 1500 0.1");
-        Assert.True(Shots >= 1);
+        // A 0.4 s swipe fires twice, as W held as long does: the buffer holds it between shots.
+        Play.Do("drag 0 540 400 540 1900 0.4");
+        Assert.Equal(2, Shots);
         foreach (var ball in Balls())
         {
             Assert.True(ball.playerShoot);
@@ -77,6 +88,12 @@ public class CannonTests
         Assert.Equal(2, twin.Length);
         Assert.Equal(-1, Vector3.Dot(twin[0], twin[1]), 2);
         Assert.Contains(twin, d => Vector3.Dot(d, new Vector3(0.7071f, 0, 0.7071f)) > 0.99f);
+        // A swipe's twin shot too.
+        Fire.swipeShoot = true;
+        before = Balls();
+        Play.Do("wait 1", "drag 0 540 900 540 1500 0.1");
+        Assert.Equal(shots + 5, Shots);
+        Assert.Contains(Balls().Except(before), b => b.cannonRotation.z < -0.99f);
 
         // One slot fires once per buffer; three loaded slots fire at once, then the buffer holds.
         Fire.twinShot = false;
@@ -135,25 +152,39 @@ public class CannonTests
         Play.Do("wait 0.5");
         Assert.False(ball.gameObject.activeSelf);
         Assert.False(ball.ghost);
+
+        // A player ball and an enemy ball meet head-on: both end.
+        Play.Do(Aim(Player.position - new Vector3(5, 0, 0)), "key W 0.02");
+        var enemyBall = EnemyBall(Player.position + new Vector3(-8, 1, 0), Vector3.right);
+        Play.Do("wait 0.5");
+        Assert.Empty(Balls());
         Assert.Empty(Host.Errors);
     }
 
-    // Demolitionist II sets bomb 2: the ball hands it to the blast, which grows by half.
+    // Demolitionist II sets bomb 2: the ball hands it to the blast it leaves at each enemy it
+    // pierces and to the one where it ends, which grow by half.
     [Fact]
     public void C3_BlastDamagesEachEnemyOnceAndStrengthTwoIsLarger()
     {
         Play.Scene(1, tut: 0);
         Play.Do("wait 0.5");
-        var hit = Target(Player.position + new Vector3(6, 0, 3));
-        var near = Target(hit.transform.position + new Vector3(2.5f, 0, 0));
+        var hit = Target(Player.position + new Vector3(5, 0, 0));
+        var near = Target(hit.transform.position + new Vector3(-1, 0, 2.5f));
+        var last = Target(Player.position + new Vector3(10, 0, 0));
         Fire.bomb = 2;
+        Fire.penetration = 2;
         Play.Do(Aim(hit.transform.position), "key W 0.02", "wait 1");
-        var blast = GameObject.Find("BombExplode(Clone)");
-        Assert.Equal(2, blast.GetComponent<BombExplode>().strength);
-        Assert.Equal(1.5f, blast.transform.localScale.x);
-        Assert.False(blast.GetComponent<SphereCollider>().enabled);
+        var blasts = Host.SceneObjects.Where(o => o.name == "BombExplode(Clone)").ToArray();
+        Assert.Equal(2, blasts.Length);
+        foreach (var blast in blasts)
+        {
+            Assert.Equal(2, blast.GetComponent<BombExplode>().strength);
+            Assert.Equal(1.5f, blast.transform.localScale.x);
+            Assert.False(blast.GetComponent<SphereCollider>().enabled);
+        }
         Assert.Equal(2, hit.health);
         Assert.Equal(2, near.health);
+        Assert.Equal(2, last.health);
         Assert.Empty(Host.Errors);
     }
 
@@ -168,8 +199,10 @@ public class CannonTests
         var start = enemy.transform.position;
         Fire.knockback = 0.2f;
         Fire.reloadSlots = 2;
+        // An enemy ball in flight, which carries no knockback, does not weaken the push.
+        EnemyBall(Player.position + new Vector3(-20, 5, 0), Vector3.zero);
         Play.Do(Aim(start), "key W 0.05");
-        var heading = Balls()[0].cannonRotation;
+        var heading = Balls().First(b => b.playerShoot).cannonRotation;
         Play.Do("wait 0.6");
         Assert.Equal(1, enemy.health);
         Assert.NotNull(enemy.GetComponent<Knockback>());

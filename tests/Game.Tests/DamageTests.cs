@@ -150,6 +150,11 @@ public class DamageTests
         Assert.Equal(10, Play.Get<PointSystem>("Managers").points);
         Assert.Equal(1, Play.Get<PointSystem>("Managers").sunks);
         Assert.Equal(1, PlayerPrefs.GetInt("TotalSunk"));
+
+        // Past the first part, each has an even chance to break away: some sails of eight ships do.
+        for (int i = 0; i < 8; i++) Spawn(0, new Vector3(0, 0, -60 - 10 * i)).GetComponent<EnemyDeath>().health = 0;
+        Play.Do("wait 0.05");
+        Assert.Contains(Host.SceneObjects, o => o.name == "Sail" && o.transform.parent == null);
         Assert.Empty(Host.Errors);
     }
 
@@ -183,7 +188,7 @@ public class DamageTests
     {
         Quiet(false);
         var visual = Death.mesh;
-        var hull = visual.transform.GetChild(0);
+        var parts = visual.transform.Cast<Transform>().ToList();
         Play.Do("key Z 0.03");
         Assert.Equal(2, Death.lives);
         Assert.Same(Death.damageMat, visual.GetComponent<Renderer>().sharedMaterial);
@@ -203,8 +208,7 @@ public class DamageTests
         Assert.False(Death.retryMenu.activeSelf);
         Play.Do("wait 1.5");
         Assert.True(Death.retryMenu.activeSelf && Death.UITreasure.activeSelf);
-        Assert.Null(hull.parent);
-        Assert.NotNull(hull.GetComponent<Rigidbody>());
+        Assert.All(parts, part => Assert.True(part && part.parent == null && part.GetComponent<Rigidbody>()));
         Assert.Equal(0, Death.holder.transform.childCount);
         Assert.Equal("", Play.Do("click Retry", "wait 0.1"));
         Assert.Equal(3, Death.lives);
@@ -277,7 +281,7 @@ public class DamageTests
     }
 
     // An enemy ball (or a player's) that meets the shield from the front.
-    static void Ball(ShieldController shield, bool player)
+    static BOOM Ball(ShieldController shield, bool player)
     {
         var boom = ObjectPooler.current.GetPooledObject().GetComponent<BOOM>();
         boom.transform.position = shield.transform.position + Vector3.forward * 0.5f;
@@ -285,6 +289,7 @@ public class DamageTests
         boom.gameObject.SetActive(true);
         boom.playerShoot = player;
         Play.Do("wait 0.1");
+        return boom;
     }
 
     [Fact]
@@ -301,7 +306,8 @@ public class DamageTests
         Assert.Equal(2, shield.shieldHP);
         Ball(shield, false);
         Assert.Equal(1, shield.shieldHP);
-        Ball(shield, false);
+        // The ball that takes the last hit point ends on the shield too.
+        Assert.False(Ball(shield, false).gameObject.activeSelf);
         Assert.False(box.enabled || shield.GetComponent<MeshRenderer>().enabled);
         Assert.Equal(3, Death.lives);
         shield.RefreshShield();

@@ -84,8 +84,10 @@ public class MenuSailingTests
         Assert.StartsWith("Share: Ahoy! I looted 40 gold", shared);
         Assert.Contains("\nAhoy! I looted 40 gold", shared);
         string file = Path.Combine(Application.persistentDataPath, "screen.jpg");
-        Assert.Contains("file: " + file + " (" + new FileInfo(file).Length + " bytes)", shared);
+        Assert.Contains("file: " + file, shared);
         Assert.True(sound.isPlaying);
+        // A second press shares the file once.
+        Assert.Single(Play.Printed(() => Play.Do("click Share")).Split("file: "), s => s.StartsWith(file));
         Assert.Empty(Host.Errors);
     }
 

@@ -139,6 +139,8 @@ public class PickupScoreTests
         var move = ship.GetComponent<PlayerMovement>();
         var ram = ship.GetComponent<Ram>();
         var spike = ram.ram.GetChild(0);
+        // A speed picked since the start, as Bucaneer sets it, comes back after the ram.
+        move.maxSpeed = 4.5f;
         ram.ramTime = 6;
         Host.Run(1.5f);
         Assert.Equal(8, move.maxSpeed);
@@ -146,7 +148,7 @@ public class PickupScoreTests
         Assert.Equal(1, spike.localScale.x, 2);
         Assert.True(move.curSpeed > 6);
         Host.Run(5.5f);
-        Assert.Equal(3.5f, move.maxSpeed);
+        Assert.Equal(4.5f, move.maxSpeed);
         Assert.False(spike.GetComponent<BoxCollider>().enabled || spike.GetComponent<ParticleSystem>().isPlaying);
         Assert.True(spike.localScale.x < 0.01f);
         Assert.Empty(Host.Errors);
@@ -167,7 +169,10 @@ public class PickupScoreTests
         Assert.Equal(1000, near.health);
         Host.Run(0.3f);
         Assert.True(near.health < 1000);
-        Host.Run(4);
+        // Each barrel explodes once.
+        Host.Run(1.4f);
+        Assert.Equal(4, Count("EffectPoof2(Clone)"));
+        Host.Run(2.6f);
         Assert.Equal(0, Count("Barrel(Clone)"));
         Assert.Equal(1000, far.health);
         Assert.Empty(Host.Errors);
@@ -221,6 +226,10 @@ public class PickupScoreTests
         Host.Run(4);
         Assert.InRange(tracker.totalTime, 5.9f, 6.11f);
         Assert.Equal(tracker.totalTime, PlayerPrefs.GetFloat("totalTime"));
+        // After a Retry the new scene's tracker goes on from the last save point.
+        Time.timeScale = 1;
+        Play.Do("key Z 0.1", "wait 2", "click Retry", "wait 2.1");
+        Assert.InRange(Play.Get<TimeTracker>("Managers").totalTime, Time.realtimeSinceStartup - 2.1f, Time.realtimeSinceStartup);
         Assert.Empty(Host.Errors);
     }
 

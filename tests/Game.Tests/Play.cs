@@ -17,6 +17,8 @@ public static class Play
         Host.Reset();
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(1);
+        // As a new start of the program.
+        TimeTracker.sessionTime = 0;
         Scenes.Register();
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -85,7 +86,8 @@ public class WaveTests
         Assert.False(Open("Upgrade1"));
         Assert.True(Play.Get<PlayerMovement>("Player").enabled);
         Assert.True(Play.Get<SteeringWheelController>("SteeringWheel").enabled);
-        Play.Do("wait 1.5");
+        // Wave 10's first enemies may come within these 1.5 s.
+        int wave10 = Spawned(1.5f, 3, 8, seen, sink: true);
         Assert.True(Play.Get<FIRE2>("Player").enabled);
         Assert.True(Play.Get<Image>("BlackScreen").color.a < 0.05f);
         Assert.Equal("10", Text("WaveNum"));
@@ -93,7 +95,7 @@ public class WaveTests
         Assert.True(GameObject.Find("DropChecker(Clone)") != null || GameObject.FindGameObjectWithTag("Treasure") != null);
 
         // Wave 10: two rounds of 6, types 3 to 7; cleared, it gives a life and no upgrade screen.
-        Assert.Equal(12, Spawned(24, 3, 8, seen, sink: true));
+        Assert.Equal(12, wave10 + Spawned(24, 3, 8, seen, sink: true));
         Assert.Equal(4, death.lives);
         Assert.False(Open("Upgrade1"));
         Assert.True(Play.Get<PlayerMovement>("Player").enabled);
@@ -139,6 +141,7 @@ public class WaveTests
         var manager = waves.upgradeScreen.GetComponent<UpgradeManager>();
         Sprite Panel() { return manager.transform.GetChild(0).GetComponent<Image>().sprite; }
         string Message() { return manager.transform.GetChild(1).GetComponent<Text>().text; }
+        int Muzzles() { return fire.oCannon.Cast<Transform>().Count(c => c.gameObject.activeSelf); }
 
         // Hurt on wave 1: the Deckhand first, then two distinct picks from the wave's pool.
         death.lives = 2;
@@ -183,7 +186,7 @@ public class WaveTests
         Assert.True(GameObject.Find("Upgrade1").transform.GetChild(3).gameObject.activeSelf);
         Pick(4, "Quartermaster"); Assert.Equal(2, fire.reloadSlots); Assert.True(Play.Get<Image>("CannonballIndicator2").enabled);
         Pick(4, "Demolitionist"); Assert.Equal(1, fire.bomb);
-        Pick(4, "Cannoneer"); Assert.True(Active("C2") && !Active("C1"));
+        Pick(4, "Cannoneer"); Assert.True(Active("C2") && !Active("C1")); Assert.Equal(2, Muzzles());
 
         Pick(5, "Captain II"); Assert.Equal(15, fire.ballSpeed, 4); Assert.Equal(0.2025f, fire.gravity, 4);
         Assert.NotSame(manager.goldPanel, Panel());
@@ -196,7 +199,7 @@ public class WaveTests
 
         Pick(9, "Quartermaster II"); Assert.Equal(3, fire.reloadSlots); Assert.True(Play.Get<Image>("CannonballIndicator3").enabled);
         Assert.Equal("Blimey! This'll be the last hand we can fit on board.", Message());
-        Pick(9, "Cannoneer II"); Assert.True(Active("C3") && !Active("C2"));
+        Pick(9, "Cannoneer II"); Assert.True(Active("C3") && !Active("C2")); Assert.Equal(3, Muzzles());
         Pick(9, "Demolitionist II"); Assert.Equal(2, fire.bomb);
 
         Assert.Equal(25, manager.upgradeText.GetComponent<Text>().text.Split('\n').Length);

@@ -35,8 +35,8 @@ public class WorldTests
         Assert.All(cells, c => Assert.InRange(System.Math.Max(System.Math.Abs(c.q), System.Math.Max(System.Math.Abs(c.r), System.Math.Abs(c.q + c.r))), 1, 2));
         string layout = Layout(tiles);
 
-        // X takes the old tiles away and scatters the map again from the fixed seed.
-        Assert.Equal("100000\n", Play.Printed(() => Play.Do("key X 0.1")));
+        // X takes the old tiles away and scatters the map again from the fixed seed, at each press.
+        Assert.Equal("100000\n100000\n", Play.Printed(() => Play.Do("key X 0.1", "key X 0.1")));
         Assert.All(tiles, t => Assert.True(t == null));
         Assert.Equal(layout, Layout(Tiles()));
         Assert.Empty(Host.Errors);
