@@ -66,7 +66,6 @@ public static class Scenes
     static AudioSource Sound(GameObject go, float volume = 1)
     {
         var a = go.AddComponent<AudioSource>();
-        a.clip = new AudioClip();
         a.volume = volume;
         return a;
     }
@@ -253,8 +252,6 @@ public static class Scenes
     static void Gun(GameObject e)
     {
         var shoot = e.AddComponent<EnemyShoot>();
-        shoot.pCannon = Obj("PortCannon", e, -0.6f, 1).transform;
-        shoot.sCannon = Obj("StarCannon", e, 0.6f, 1).transform;
         var omni = Obj("OmniCannon", e, 0, 1.5f);
         Obj("Muzzle", omni, 0, 0, 2);
         shoot.oCannon = omni.transform;
@@ -424,8 +421,7 @@ public static class Scenes
         var white = Ui("WhiteScreen", canvas);
         white.AddComponent<Image>().color = Color.clear;
         Sound(white);
-        var tapIcon = Ui("TapIcon", canvas);
-        tapIcon.AddComponent<Image>();
+        Ui("TapIcon", canvas);
         Sound(Obj("Music"), 0);
         Sound(Obj("ButtonSound"));
 

@@ -3,9 +3,9 @@ using System;
 
 namespace UnityEngine.AI
 {
-    public enum ObstacleAvoidanceType { NoObstacleAvoidance, LowQualityObstacleAvoidance, MedQualityObstacleAvoidance, GoodQualityObstacleAvoidance, HighQualityObstacleAvoidance }
+    public enum ObstacleAvoidanceType { NoObstacleAvoidance, HighQualityObstacleAvoidance }
 
-    public enum NavMeshPathStatus { PathComplete, PathPartial, PathInvalid }
+    public enum NavMeshPathStatus { PathComplete, PathInvalid }
 
     public class NavMeshPath
     {
@@ -29,14 +29,13 @@ namespace UnityEngine.AI
     // Moves straight toward its destination on its own height plane, turning toward the way it goes.
     public class NavMeshAgent : Behaviour
     {
-        public float speed = 3.5f, angularSpeed = 120f, acceleration = 8f, stoppingDistance, radius = 0.5f;
+        public float speed = 3.5f, angularSpeed = 120f, stoppingDistance, radius = 0.5f;
         public ObstacleAvoidanceType obstacleAvoidanceType = ObstacleAvoidanceType.HighQualityObstacleAvoidance;
         public bool isStopped;
         Vector3 target;
         bool pathActive;
 
         public bool hasPath => pathActive;
-        public Vector3 destination { get => target; set => SetDestination(value); }
         public float remainingDistance => pathActive ? Flat(target - transform.position).magnitude : 0f;
 
         bool Usable => enabled && gameObject != null && gameObject.activeInHierarchy;

@@ -4,7 +4,7 @@ using System;
 namespace UnityEngine
 {
     [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum DepthTextureMode { None = 0, Depth = 1 }
 
     public class Camera : Behaviour
     {

@@ -45,7 +45,6 @@ namespace UnityEngine
         }
         internal static void RequestLoad(Scene s) { pendingScene = s; }
         public static void LoadScene(int buildIndex) { Load(SceneFor(buildIndex)); }
-        public static void LoadScene(string name) { Load(SceneFor(name)); }
 
         static void Load(Scene s)
         {
@@ -214,7 +213,7 @@ namespace UnityEngine
         {
             if (!owner.gameObject.activeInHierarchy)
             {
-                Console.Error.WriteLine("Coroutine couldn't be started because the game object '" + owner.name + "' is inactive!");
+                Console.Error.WriteLine("StartCoroutine on " + owner.name + ": the object is not active, so nothing runs");
                 return null;
             }
             var c = new Coroutine(owner, routine);
@@ -451,7 +450,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { A, D, W, X, Z }
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

@@ -20,10 +20,7 @@ namespace UnityEngine
 
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
-        public static Vector2 operator -(Vector2 a) => new Vector2(-a.x, -a.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
         // Approximate, as in Unity: equal when the squared distance is below 1e-10.
         public static bool operator ==(Vector2 a, Vector2 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
@@ -33,8 +30,6 @@ namespace UnityEngine
 
         public override bool Equals(object other) => other is Vector2 v && x.Equals(v.x) && y.Equals(v.y);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2})", x, y);
     }
 
     public struct Vector3
@@ -112,7 +107,6 @@ namespace UnityEngine
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator -(Vector3 a) => new Vector3(-a.x, -a.y, -a.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
-        public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
         // Approximate, as in Unity: equal when the squared distance is below 1e-10.
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
@@ -278,21 +272,11 @@ namespace UnityEngine
                 v.y + q.w * ty + (q.z * tx - q.x * tz),
                 v.z + q.w * tz + (q.x * ty - q.y * tx));
         }
-
-        // As in Unity: equal when the dot product is nearly 1 (so q and -q compare unequal).
-        public static bool operator ==(Quaternion a, Quaternion b) => Dot(a, b) > 1f - 1e-6f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
-        public override bool Equals(object other) => other is Quaternion q && x.Equals(q.x) && y.Equals(q.y) && z.Equals(q.z) && w.Equals(q.w);
-        public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
     }
 
     public static class Mathf
     {
         public const float PI = MathF.PI;
-        public const float Deg2Rad = MathF.PI / 180f;
         public const float Rad2Deg = 180f / MathF.PI;
 
         public static float Abs(float f) => MathF.Abs(f);
@@ -317,78 +301,20 @@ namespace UnityEngine
         static float Repeat(float t, float length) => Clamp(t - MathF.Floor(t / length) * length, 0f, length);
     }
 
-    // Column-major fields like Unity: mRC is row R, column C.
-    public struct Matrix4x4
-    {
-        public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
-
-        public float this[int row, int column]
-        {
-            get => this[row + column * 4];
-            set => this[row + column * 4] = value;
-        }
-
-        public float this[int index]
-        {
-            get => index switch
-            {
-                0 => m00, 1 => m10, 2 => m20, 3 => m30, 4 => m01, 5 => m11, 6 => m21, 7 => m31,
-                8 => m02, 9 => m12, 10 => m22, 11 => m32, 12 => m03, 13 => m13, 14 => m23, 15 => m33,
-                _ => throw new IndexOutOfRangeException("Invalid matrix index!"),
-            };
-            set
-            {
-                switch (index)
-                {
-                    case 0: m00 = value; break; case 1: m10 = value; break; case 2: m20 = value; break; case 3: m30 = value; break;
-                    case 4: m01 = value; break; case 5: m11 = value; break; case 6: m21 = value; break; case 7: m31 = value; break;
-                    case 8: m02 = value; break; case 9: m12 = value; break; case 10: m22 = value; break; case 11: m32 = value; break;
-                    case 12: m03 = value; break; case 13: m13 = value; break; case 14: m23 = value; break; case 15: m33 = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid matrix index!");
-                }
-            }
-        }
-
-        // Translation * rotation * scale.
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
-        {
-            Vector3 c0 = q * new Vector3(s.x, 0f, 0f), c1 = q * new Vector3(0f, s.y, 0f), c2 = q * new Vector3(0f, 0f, s.z);
-            return new Matrix4x4
-            {
-                m00 = c0.x, m10 = c0.y, m20 = c0.z,
-                m01 = c1.x, m11 = c1.y, m21 = c1.z,
-                m02 = c2.x, m12 = c2.y, m22 = c2.z,
-                m03 = pos.x, m13 = pos.y, m23 = pos.z, m33 = 1f,
-            };
-        }
-
-        public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
-        {
-            var m = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    m[r, c] = a[r, 0] * b[0, c] + a[r, 1] * b[1, c] + a[r, 2] * b[2, c] + a[r, 3] * b[3, c];
-            return m;
-        }
-
-    }
+    // Only carried into CombineInstance.transform, which nothing reads.
+    public struct Matrix4x4 { }
 
     public struct Color
     {
         public float r, g, b, a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color clear => new Color(0f, 0f, 0f, 0f);
-        public static Color white => new Color(1f, 1f, 1f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color green => new Color(0f, 1f, 0f, 1f);
         public static Color blue => new Color(0f, 0f, 1f, 1f);
         public static Color magenta => new Color(1f, 0f, 1f, 1f);
-
-        public override string ToString() =>
-            string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public struct Rect
@@ -482,44 +408,25 @@ namespace UnityEngine
         public static implicit operator LayerMask(int intVal) => new LayerMask { value = intVal };
     }
 
-    // Deterministic xorshift128 generator, seeded the way Unity seeds its own.
+    // Draws from System.Random. InitState starts a new sequence from the seed, so a seed repeats its
+    // draws; until then the sequence starts from the clock, so each start of the game draws anew.
     public static class Random
     {
-        static uint s0, s1, s2, s3;
+        static System.Random generator = new System.Random(Environment.TickCount);
 
-        static Random() { InitState(0); }
-
-        public static void InitState(int seed)
-        {
-            s0 = (uint)seed;
-            s1 = s0 * 1812433253u + 1u;
-            s2 = s1 * 1812433253u + 1u;
-            s3 = s2 * 1812433253u + 1u;
-        }
-
-        static uint Next()
-        {
-            uint t = s0 ^ (s0 << 11);
-            s0 = s1; s1 = s2; s2 = s3;
-            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
-            return s3;
-        }
+        public static void InitState(int seed) { generator = new System.Random(seed); }
 
         // Uniform in [0, 1], both ends included.
-        public static float value => (Next() & 0x7FFFFFu) / (float)0x7FFFFF;
+        public static float value => generator.Next(0x1000001) / (float)0x1000000;
 
         // Both ends included.
         public static float Range(float minInclusive, float maxInclusive) =>
             minInclusive + (maxInclusive - minInclusive) * value;
 
         // max is excluded; with min > max the range is mirrored: (max, min].
-        public static int Range(int minInclusive, int maxExclusive)
-        {
-            if (minInclusive == maxExclusive) return minInclusive;
-            if (minInclusive < maxExclusive)
-                return (int)(minInclusive + (long)(Next() % (ulong)((long)maxExclusive - minInclusive)));
-            return (int)(minInclusive - (long)(Next() % (ulong)((long)minInclusive - maxExclusive)));
-        }
+        public static int Range(int minInclusive, int maxExclusive) => minInclusive <= maxExclusive
+            ? generator.Next(minInclusive, maxExclusive)
+            : minInclusive - generator.Next(minInclusive - maxExclusive);
 
         // Uniform inside the unit ball (rejection sampling).
         public static Vector3 insideUnitSphere

@@ -131,8 +131,6 @@ namespace UnityEngine
         public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 
         public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-        public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
         public bool CompareTag(string t) { return gameObject.tag == t; }
     }
 
@@ -211,14 +209,7 @@ namespace UnityEngine
             var local = parentValue == null ? p : parentValue.InverseTransformPoint(p);
             return Div(Quaternion.Inverse(localRotation) * (local - localPosition), localScale);
         }
-        public Matrix4x4 localToWorldMatrix
-        {
-            get
-            {
-                var m = Matrix4x4.TRS(localPosition, localRotation, localScale);
-                return parentValue == null ? m : parentValue.localToWorldMatrix * m;
-            }
-        }
+        public Matrix4x4 localToWorldMatrix => new Matrix4x4();
 
         public void Translate(Vector3 translation) { position += rotation * translation; }
         public void Rotate(Vector3 eulers) { localRotation = localRotation * Quaternion.Euler(eulers); }
@@ -260,7 +251,6 @@ namespace UnityEngine
         internal void Detach() { if (parentValue != null) parentValue.children.Remove(this); parentValue = null; }
 
         public Transform root { get { return parentValue == null ? this : parentValue.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform Find(string n)
         {

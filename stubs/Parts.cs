@@ -68,15 +68,7 @@ namespace UnityEngine
     {
         Vector3[] positions = new Vector3[2];
 
-        public int positionCount
-        {
-            get => positions.Length;
-            set { var p = new Vector3[value]; System.Array.Copy(positions, p, System.Math.Min(value, positions.Length)); positions = p; }
-        }
-
         public void SetPosition(int index, Vector3 position) => positions[index] = position;
-
-        public Vector3 GetPosition(int index) => positions[index];
     }
 
     public class Shader : Object
@@ -113,7 +105,7 @@ namespace UnityEngine
         public int height { get; protected set; }
     }
 
-    public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture2D : Texture
     {
@@ -191,7 +183,6 @@ namespace UnityEngine
 
     public class AudioSource : Behaviour
     {
-        public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
         public int priority = 128;
@@ -200,7 +191,6 @@ namespace UnityEngine
         public void Play() => isPlaying = true;
         public void Stop() => isPlaying = false;
         public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
     }
 
     public class ParticleSystem : Component

@@ -13,8 +13,8 @@ namespace UnityEngine
         // Enabled, not destroyed, on an active object.
         internal bool Live => this != null && enabled && gameObject != null && gameObject.activeInHierarchy;
         internal virtual bool Contains(Vector3 p) => false;
-        // Entry distance t >= 0 along a unit direction, with the surface normal there.
-        internal virtual bool RayEntry(Vector3 o, Vector3 d, out float t, out Vector3 normal) { t = 0; normal = Vector3.zero; return false; }
+        // Entry distance t >= 0 along a unit direction.
+        internal virtual bool RayEntry(Vector3 o, Vector3 d, out float t) { t = 0; return false; }
         internal static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
     }
 
@@ -29,17 +29,14 @@ namespace UnityEngine
             get { var s = transform.lossyScale; return radius * MathF.Max(MathF.Abs(s.x), MathF.Max(MathF.Abs(s.y), MathF.Abs(s.z))); }
         }
         internal override bool Contains(Vector3 p) { var d = p - WorldCenter; float r = WorldRadius; return Dot(d, d) < r * r; }
-        internal override bool RayEntry(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        internal override bool RayEntry(Vector3 o, Vector3 d, out float t)
         {
             var c = WorldCenter; float r = WorldRadius; var m = o - c;
             float b = Dot(m, d), disc = b * b - (Dot(m, m) - r * r);
-            t = 0; normal = Vector3.zero;
+            t = 0;
             if (disc < 0) return false;
             t = -b - MathF.Sqrt(disc);
-            if (t < 0) return false;
-            var n = o + d * t - c; float len = MathF.Sqrt(Dot(n, n));
-            normal = len > 0 ? n / len : -d;
-            return true;
+            return t >= 0;
         }
     }
 
@@ -58,12 +55,12 @@ namespace UnityEngine
             var c = WorldCenter; var h = HalfExtents;
             return MathF.Abs(p.x - c.x) < h.x && MathF.Abs(p.y - c.y) < h.y && MathF.Abs(p.z - c.z) < h.z;
         }
-        internal override bool RayEntry(Vector3 o, Vector3 d, out float t, out Vector3 normal)
+        internal override bool RayEntry(Vector3 o, Vector3 d, out float t)
         {
             // Slab method on the axis-aligned box.
             var c = WorldCenter; var h = HalfExtents;
-            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; int axis = -1; float sign = 0;
-            t = 0; normal = Vector3.zero;
+            float tmin = float.NegativeInfinity, tmax = float.PositiveInfinity; int axis = -1;
+            t = 0;
             for (int i = 0; i < 3; i++)
             {
                 float oi = i == 0 ? o.x : i == 1 ? o.y : o.z, di = i == 0 ? d.x : i == 1 ? d.y : d.z;
@@ -72,58 +69,38 @@ namespace UnityEngine
                 if (di == 0) { if (oi < lo || oi > hi) return false; continue; }
                 float t1 = (lo - oi) / di, t2 = (hi - oi) / di;
                 float near = MathF.Min(t1, t2), far = MathF.Max(t1, t2);
-                if (near > tmin) { tmin = near; axis = i; sign = di > 0 ? -1 : 1; }
+                if (near > tmin) { tmin = near; axis = i; }
                 tmax = MathF.Min(tmax, far);
                 if (tmin > tmax) return false;
             }
             if (axis < 0 || tmin < 0) return false;
             t = tmin;
-            normal = new Vector3(axis == 0 ? sign : 0, axis == 1 ? sign : 0, axis == 2 ? sign : 0);
             return true;
         }
     }
 
-    [Flags]
-    public enum RigidbodyConstraints
-    {
-        None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
-    }
+    public enum RigidbodyConstraints { None }
 
-    // Keeps its settings and sums the forces and torques it is given; nothing integrates them.
+    // Keeps the settings the scripts give it; nothing moves it, so forces are taken and dropped.
     public class Rigidbody : Component
     {
-        public float mass = 1f;
         public bool isKinematic;
         public bool useGravity = true;
         public RigidbodyConstraints constraints;
-        public Vector3 force, torque;
 
-        public void AddForce(Vector3 f) { force = force + f; }
-        public void AddTorque(Vector3 t) { torque = torque + t; }
-        // Unity's falloff: full force at the centre, none at explosionRadius (radius 0 = no falloff).
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            var d = transform.position - explosionPosition; float dist = MathF.Sqrt(Collider.Dot(d, d));
-            if (explosionRadius > 0 && dist >= explosionRadius) return;
-            float k = explosionRadius > 0 ? 1 - dist / explosionRadius : 1;
-            var dir = dist > 0 ? d / dist : Vector3.up;
-            force = force + dir * (explosionForce * k);
-        }
+        public void AddTorque(Vector3 torque) { }
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { }
     }
 
     public class Collision
     {
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
-        public GameObject gameObject => collider != null ? collider.gameObject : null;
         public Collision(Collider other) { collider = other; }
     }
 
     public struct RaycastHit
     {
-        public Vector3 point, normal;
         public float distance;
         public Collider collider;
         public Transform transform => collider != null ? collider.transform : null;
@@ -150,10 +127,10 @@ namespace UnityEngine
                 foreach (var comp in go.components)
                 {
                     if (!(comp is Collider c) || !c.Live || c.Contains(origin)) continue;
-                    if (!c.RayEntry(origin, d, out float t, out Vector3 n) || t > maxDistance) continue;
+                    if (!c.RayEntry(origin, d, out float t) || t > maxDistance) continue;
                     if (found && t >= hitInfo.distance) continue;
                     found = true;
-                    hitInfo = new RaycastHit { point = origin + d * t, normal = n, distance = t, collider = c };
+                    hitInfo = new RaycastHit { distance = t, collider = c };
                 }
             }
             return found;

@@ -6,7 +6,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum ScreenOrientation { Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, AutoRotation }
+    public enum ScreenOrientation { Portrait, AutoRotation }
 
     public static class SleepTimeout
     {
@@ -23,14 +23,14 @@ namespace UnityEngine
         public static void SetResolution(int width, int height, bool fullscreen) { Screen.width = width; Screen.height = height; }
     }
 
-    public enum CursorMode { Auto, ForceSoftware }
+    public enum CursorMode { ForceSoftware }
 
     public static class Cursor
     {
         public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer, Android, IPhonePlayer }
+    public enum RuntimePlatform { WindowsPlayer, LinuxPlayer }
 
     public static class Application
     {
@@ -93,20 +93,19 @@ namespace UnityEngine
             File.WriteAllLines(Path.Combine(Load(), "prefs.txt"), lines);
         }
 
-        static void Set(string key, object value) { lock (values) { Load(); values[key] = value; Write(); } }
+        static void Set(string key, object value) { Load(); values[key] = value; Write(); }
 
         static T Get<T>(string key, T defaultValue)
         {
-            lock (values) { Load(); return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue; }
+            Load();
+            return values.TryGetValue(key, out var v) && v is T t ? t : defaultValue;
         }
 
         public static int GetInt(string key) => Get(key, 0);
         public static int GetInt(string key, int defaultValue) => Get(key, defaultValue);
         public static void SetInt(string key, int value) => Set(key, value);
         public static float GetFloat(string key) => Get(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => Get(key, defaultValue);
         public static void SetFloat(string key, float value) => Set(key, value);
-        public static void DeleteAll() { lock (values) { Load(); values.Clear(); Write(); } }
     }
 
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]

@@ -1,12 +1,10 @@
 namespace EasyButtons
 {
     /// <summary>
-    /// When an inspector button can be pressed. The first value is the default.
+    /// When an inspector button can be pressed. Nothing names a mode, so only the default is here.
     /// </summary>
     public enum ButtonMode
     {
-        AlwaysEnabled,
-        EnabledInPlayMode,
-        DisabledInPlayMode
+        AlwaysEnabled
     }
 }

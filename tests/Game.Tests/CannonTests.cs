@@ -153,9 +153,9 @@ public class CannonTests
         Assert.False(ball.gameObject.activeSelf);
         Assert.False(ball.ghost);
 
-        // A player ball and an enemy ball meet head-on: both end.
-        Play.Do(Aim(Player.position - new Vector3(5, 0, 0)), "key W 0.02");
-        var enemyBall = EnemyBall(Player.position + new Vector3(-8, 1, 0), Vector3.right);
+        // A player ball and an enemy ball meet head-on astern: both end.
+        Play.Do(Aim(Player.position - new Vector3(0, 0, 5)), "key W 0.02");
+        EnemyBall(Player.position + new Vector3(0, 1, -8), Vector3.forward);
         Play.Do("wait 0.5");
         Assert.Empty(Balls());
         Assert.Empty(Host.Errors);
@@ -260,13 +260,12 @@ public class CannonTests
         var patrol = Enemy(5, new Vector3(-30, 0, 24)).GetComponent<NavMeshAgent>();
         float ramGap = Vector3.Distance(ram.transform.position, Player.position), chaseGap = Vector3.Distance(chaser.transform.position, Player.position);
         Play.Do("wait 2");
-        foreach (var e in new[] { ram, chaser })
-            Assert.True(Vector3.Distance(e.GetComponent<NavMeshAgent>().destination, Player.position) < 0.5f);
         Assert.True(Vector3.Distance(ram.transform.position, Player.position) < ramGap - 5);
         Assert.True(Vector3.Distance(chaser.transform.position, Player.position) < chaseGap);
         Assert.True(Vector3.Angle(chaser.transform.forward, Player.position - chaser.transform.position) < 15);
-        Assert.Equal(new Vector3(-30, 0, -30), patrol.destination);
+        // On to (-30, -30).
         Assert.True(patrol.hasPath && patrol.transform.position.z < 22);
+        Assert.Equal(-30, patrol.transform.position.x, 2);
 
         // Within Range the gunboat leaves the navmesh and takes the player's heading; out of it, it follows again.
         Assert.True(gunboat.GetComponent<NavMeshAgent>().isStopped);

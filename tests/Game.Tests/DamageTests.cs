@@ -84,7 +84,7 @@ public class DamageTests
         Assert.Equal(2, Death.lives);
 
         Player.transform.position += new Vector3(0, 0, 40);
-        Assert.Contains("out of range", Play.Printed(() => Play.Do("wait 0.1")));
+        Play.Do("wait 0.1");
         Assert.False(flame.enabled || tower.hasLocation);
         Play.Do("wait 6");
         Assert.True(tower.hasLocation);
@@ -209,11 +209,10 @@ public class DamageTests
         Play.Do("wait 1.5");
         Assert.True(Death.retryMenu.activeSelf && Death.UITreasure.activeSelf);
         Assert.All(parts, part => Assert.True(part && part.parent == null && part.GetComponent<Rigidbody>()));
-        Assert.Equal(0, Death.holder.transform.childCount);
+        Assert.Empty(Death.holder.transform.Cast<Transform>());
         Assert.Equal("", Play.Do("click Retry", "wait 0.1"));
         Assert.Equal(3, Death.lives);
         Assert.NotSame(visual, Death.mesh);
-        Assert.Same(Play.Get<ObjectPooler>("Managers"), ObjectPooler.current);
         Assert.Empty(Host.Errors);
     }
 

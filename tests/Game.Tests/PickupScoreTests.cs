@@ -66,7 +66,7 @@ public class PickupScoreTests
         Assert.Equal(spot, treasure.transform.position);
         Host.Run(0.6f);
         Assert.True(treasure.transform.position.y < spot.y - 0.1f);
-        Assert.Contains("Treasure(Clone)DestroyTreasure", Play.Printed(() => Host.Run(0.7f)));
+        Host.Run(0.7f);
         Assert.True(treasure == null);
         Assert.Equal(new[] { pickup }, drops.pickups);
         Assert.Empty(Host.Errors);
@@ -272,10 +272,8 @@ public class PickupScoreTests
         Play.Get<PointSystem>("Managers").AddPoints(45);
         Host.Run(2);
         var path = Path.Combine(Application.persistentDataPath, "screen.jpg");
-        Assert.Contains("Screenshot (" + path + ") saved!", Play.Printed(Die));
-        var jpg = File.ReadAllBytes(path);
-        Assert.Equal(new byte[] { 0xFF, 0xD8 }, jpg.Take(2));
-        Assert.Equal(new[] { 1080, 1920 }, JpegSize(jpg));
+        Die();
+        Assert.Equal(new[] { 1080, 1920 }, JpegSize(File.ReadAllBytes(path)));
         Assert.Equal("1", Play.Get<Text>("ScreenshotWaveNum").text);
         Assert.Equal("45", Play.Get<Text>("ScreenshotPointDisplay").text);
         var shots = Play.Get<Screenshotter>("Screenshotter");

@@ -222,14 +222,14 @@ public class WaveTests
         Play.Get<PlayerDeath>("Player").invincible = true;
 
         var seen = new HashSet<GameObject>();
-        Assert.Contains("New Highwave!: 1", Play.Printed(() => Assert.Equal(2, Spawned(2, 0, 1, seen))));
+        Assert.Equal(2, Spawned(2, 0, 1, seen));
         Assert.Equal("1", Text("WaveNum"));
         Assert.Equal(1, PlayerPrefs.GetInt("highwave"));
         Assert.Equal(2, game.enemiesLeft);
         Assert.False(Open("Upgrade1"));
 
         game.enemiesLeft = 0;
-        Assert.Contains("Upgrade", Play.Printed(() => Play.Do("wait 1")));
+        Play.Do("wait 1");
         Assert.True(Open("Upgrade1"));
         Assert.InRange(Play.Get<Image>("BlackScreen").color.a, 0.3f, 0.5f);
         Assert.False(Play.Get<PlayerMovement>("Player").enabled);

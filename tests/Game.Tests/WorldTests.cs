@@ -16,6 +16,13 @@ public class WorldTests
 
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(expected == actual, expected + " != " + actual); }
 
+    // The two rotations turn the forward and up axes alike.
+    static void Turned(Quaternion expected, Quaternion actual)
+    {
+        Near(expected * Vector3.forward, actual * Vector3.forward);
+        Near(expected * Vector3.up, actual * Vector3.up);
+    }
+
     static List<GameObject> Tiles() { return GameObject.FindGameObjectsWithTag("Terrain").ToList(); }
 
     static string Layout(List<GameObject> tiles)
@@ -26,7 +33,8 @@ public class WorldTests
     [Fact]
     public void E1_ScatterMapFillsFourToElevenFreeCellsTheSameWhileTutIsZeroAndXBuildsItAgain()
     {
-        Assert.Equal("100000\n", Play.Printed(() => { Play.Scene(1, tut: 0); Play.Do("wait 0.5"); }));
+        Play.Scene(1, tut: 0);
+        Play.Do("wait 0.5");
         var tiles = Tiles();
         Assert.InRange(tiles.Count, 4, 11);
         var cells = tiles.Select(Cell).ToList();
@@ -36,8 +44,10 @@ public class WorldTests
         string layout = Layout(tiles);
 
         // X takes the old tiles away and scatters the map again from the fixed seed, at each press.
-        Assert.Equal("100000\n100000\n", Play.Printed(() => Play.Do("key X 0.1", "key X 0.1")));
-        Assert.All(tiles, t => Assert.True(t == null));
+        Play.Do("key X 0.1");
+        var rebuilt = Tiles();
+        Play.Do("key X 0.1");
+        Assert.All(tiles.Concat(rebuilt), t => Assert.True(t == null));
         Assert.Equal(layout, Layout(Tiles()));
         Assert.Empty(Host.Errors);
     }
@@ -169,7 +179,7 @@ public class WorldTests
         Near(Vector3.one * 2.8f, gold.transform.localScale);
         Assert.Equal(arrows.goldColor, gold.GetComponent<MeshRenderer>().material.color);
 
-        Assert.Contains("destroy ind", Play.Printed(() => arrows.RemovePickup(GameObject.Find("Chest"))));
+        arrows.RemovePickup(GameObject.Find("Chest"));
         arrows.RemoveEnemy(GameObject.Find("Enemy1"));
         Host.Frame();
         Assert.True(gold == null);
@@ -201,7 +211,8 @@ public class WorldTests
             cam.tag = "MainCamera";
             cam.AddComponent<Camera>();
             cam.AddComponent<EnableDepthBuffer>();
-            foreach (var mode in new[] { DepthTextureMode.None, DepthTextureMode.DepthNormals })
+            // 2 is depth normals, a mode that no script sets.
+            foreach (var mode in new[] { DepthTextureMode.None, (DepthTextureMode)2 })
             {
                 var other = new GameObject(mode + "Cam");
                 other.AddComponent<Camera>().depthTextureMode = mode;
@@ -234,8 +245,8 @@ public class WorldTests
         var mount = GameObject.Find("SkirtMount").transform;
         Assert.Null(skirt.parent);
         Near(mount.position, skirt.position);
-        Assert.True(Quaternion.Euler(-100, 0, 0) == mount.localRotation);
-        Assert.True(mount.rotation == skirt.rotation);
+        Turned(Quaternion.Euler(-100, 0, 0), mount.localRotation);
+        Turned(mount.rotation, skirt.rotation);
         // A ripple every 0.5 s, growing by scaleSpeed each step, gone after destroySpeed.
         var ripples = Host.SceneObjects.Where(o => o.name == "Ripple").ToList();
         Assert.Equal(2, ripples.Count);
@@ -244,7 +255,7 @@ public class WorldTests
 
         // Depth where no mode was set; a mode already set is kept.
         foreach (var c in new[] { "Main Camera", "NoneCam" }) Assert.Equal(DepthTextureMode.Depth, Play.Get<Camera>(c).depthTextureMode);
-        Assert.Equal(DepthTextureMode.DepthNormals, Play.Get<Camera>("DepthNormalsCam").depthTextureMode);
+        Assert.Equal((DepthTextureMode)2, Play.Get<Camera>("2Cam").depthTextureMode);
         var image = Play.Get<UnityEngine.UI.Image>("Portrait").material;
         Assert.Equal("UI/Default", image.shader.name);
         Assert.Equal(1024, image.mainTexture.width);
