@@ -163,6 +163,7 @@ public class BOOM : MonoBehaviour
         knockback = 0;
         gravity = 0;
         i = 0;
+        target = null;
         playerShoot = false;
         GetComponent<MeshRenderer>().material.SetTexture("_Diffuse", ballTex);
         bomb = 0;

@@ -36,8 +36,10 @@ public class DropChecker : MonoBehaviour
 
         if (spawnCountdown <  0)
         {
-            // Destroy takes effect at the end of the frame, so the spawn below still runs.
+            // Destroy takes effect at the end of the frame, so the spawn below still runs; disabled,
+            // the checker drops once however many physics steps the frame has.
             Destroy(this.gameObject);
+            enabled = false;
             if (drop != null)
             {
                 GameObject newDrop = Instantiate(drop, transform.position, Quaternion.Euler(new Vector3(transform.eulerAngles.x - 90, transform.eulerAngles.y, transform.eulerAngles.z)));

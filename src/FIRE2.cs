@@ -163,8 +163,8 @@ public class FIRE2 : MonoBehaviour {
             oCannonBuffer -= Time.deltaTime;
         }
 
-        // Sets condition to true when the buffer reaches 0
-        if (oCannonBuffer < 0) {
+        // Sets condition to true when the buffer reaches 0 and a slot is loaded
+        if (oCannonBuffer < 0 && oCannonCool[CheckLowestCooldown()] < 0) {
             canShoot = true;
         }
 

@@ -192,7 +192,7 @@ public class PlayerDeath : MonoBehaviour {
 
 	void UpdateLife()
 	{
-		// Values of 2 leave both effects as they were; 0 is handled by the death branch below.
+		// Values of 2 leave both effects as they were; 0 or below is handled by the death branch below.
 		if (lives > 2)
 		{
 			damageEffect.SetActive (false);
@@ -206,7 +206,7 @@ public class PlayerDeath : MonoBehaviour {
 		}
 
 		// The dead flag is set inside Die, so it runs once.
-		if (lives == 0 && !dead) 
+		if (lives <= 0 && !dead) 
 		{
 			Destroy(GameObject.FindGameObjectWithTag("WayPoint"));
 			Screenshot();

@@ -31,8 +31,9 @@ public class SpawnChecker : MonoBehaviour
         if (spawnCountdown < 0)
         {
             // Destroy takes effect at the end of the frame, so the spawn and tower hand-off below
-            // still run.
+            // still run; disabled, the checker spawns once however many physics steps the frame has.
             Destroy(this.gameObject);
+            enabled = false;
             if (enemy != null)
             {
                 GameObject spawn = Instantiate(enemy, transform.position, Quaternion.identity);

@@ -37,9 +37,9 @@ public class TreasureController : MonoBehaviour
             // boat.
             if (firstDrop) { targetPos = player.transform.position + Vector3.up * 10; }
             if(n > 0 && !firstDrop) { n--; }
-            if (Vector3.Distance(transform.position, targetPos) < 2)
+            if (firstDrop && Vector3.Distance(transform.position, targetPos) < 2)
             {
-                // After the first leg it slows to a third of the speed and heads for its placed
+                // Once the first leg ends it slows to a third of the speed and heads for its placed
                 // position.
                 arriveSpeed /= 3;
                 targetPos = finalPos;

@@ -54,9 +54,9 @@ public class CannonTests
         Play.Scene(1, tut: 0);
         Play.Do("wait 0.5");
         var slot = GameObject.Find("CannonballIndicator1");
-        // A 0.4 s swipe fires twice, as W held as long does: the buffer holds it between shots.
+        // A 0.4 s swipe fires once: the one slot takes a second to reload.
         Play.Do("drag 0 540 400 540 1900 0.4");
-        Assert.Equal(2, Shots);
+        Assert.Equal(1, Shots);
         foreach (var ball in Balls())
         {
             Assert.True(ball.playerShoot);
@@ -95,7 +95,7 @@ public class CannonTests
         Assert.Equal(shots + 5, Shots);
         Assert.Contains(Balls().Except(before), b => b.cannonRotation.z < -0.99f);
 
-        // One slot fires once per buffer; three loaded slots fire at once, then the buffer holds.
+        // One slot fires once; three loaded slots fire at once, then none fires until one reloads.
         Fire.twinShot = false;
         Play.Do("wait 1");
         shots = Shots;
@@ -105,7 +105,7 @@ public class CannonTests
         Play.Do("wait 1.1", "key W 0.1");
         Assert.Equal(shots + 4, Shots);
         Play.Do("key W 0.4");
-        Assert.Equal(shots + 5, Shots);
+        Assert.Equal(shots + 4, Shots);
         Assert.Empty(Host.Errors);
     }
 
@@ -128,6 +128,22 @@ public class CannonTests
         Assert.Equal(3, far.health);
         Assert.False(ball.gameObject.activeSelf);
         Assert.Equal(2, PlayerPrefs.GetInt("TotalShotsHit"));
+
+        // An oracle ball homes on an enemy that comes within 3; the pool's next ball looks afresh.
+        Fire.oracle = true;
+        Fire.penetration = 1;
+        Target(Player.position + new Vector3(6, 0, 1.5f));
+        Play.Do(Aim(Player.position + new Vector3(6, 0, 0)), "key W 0.02");
+        ball = Balls().Single();
+        Play.Do("wait 0.5");
+        Assert.True(ball.cannonRotation.z > 0.2f);
+        Play.Do("wait 1");
+        Assert.False(ball.gameObject.activeSelf);
+        var port = Target(Player.position + new Vector3(-6, 0, 1.5f));
+        Play.Do(Aim(Player.position + new Vector3(-6, 0, 0)), "key W 0.02");
+        Assert.Same(ball, Balls().Single());
+        Play.Do("wait 1");
+        Assert.Equal(2, port.health);
         Assert.Empty(Host.Errors);
     }
 
@@ -143,7 +159,7 @@ public class CannonTests
         Assert.False(ball.gameObject.activeSelf);
 
         Fire.ghost = true;
-        Play.Do(Aim(rock.position), "key W 0.02");
+        Play.Do("wait 0.7", Aim(rock.position), "key W 0.02");
         ball = Balls().Single();
         Play.Do("wait 0.7");
         Assert.True(ball.gameObject.activeSelf && ball.transform.position.x > rock.position.x + 2);

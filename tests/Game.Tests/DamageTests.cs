@@ -243,6 +243,14 @@ public class DamageTests
         Host.Run(0.05f);
         Assert.Equal(0, Death.lives);
         Assert.False(Player.GetComponent<BoxCollider>().enabled);
+
+        // Two enemies in one step on the last life: the death sequence still runs.
+        Quiet();
+        Death.lives = 1;
+        Spawn(0, Player.transform.position + Vector3.forward);
+        Spawn(0, Player.transform.position + Vector3.forward);
+        Host.Run(0.05f);
+        Assert.False(Player.GetComponent<BoxCollider>().enabled);
         Assert.Empty(Host.Errors);
     }
 

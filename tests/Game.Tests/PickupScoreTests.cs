@@ -47,20 +47,23 @@ public class PickupScoreTests
         Assert.Contains(pickup.tag, new[] { "FlamePickup", "RamPickup", "HealthPickup", "BarrelPickup" });
         Assert.Equal(enemy.transform.position, pickup.transform.position);
 
-        // The wave manager's drop: the checker hands a treasure on, which starts high above the ship.
+        // The wave manager's drop: the checker hands a treasure on, which starts high above the ship;
+        // one, though slow frames run five physics steps each.
         drops.Drop();
         var from = ship.transform.position;
+        Host.FrameTime = 0.1f;
         Host.Run(0.3f);
+        Host.FrameTime = 1f / 60;
         Assert.Equal(0, Count("DropChecker(Clone)"));
-        var treasure = GameObject.FindGameObjectWithTag("Treasure");
+        var treasure = Assert.Single(GameObject.FindGameObjectsWithTag("Treasure"));
         Assert.True(treasure.transform.position.y > 40);
         Assert.Equal(ship.transform.position.x, treasure.transform.position.x, 1);
         Assert.DoesNotContain(treasure, drops.pickups);
         Host.Run(16.5f);
         var spot = treasure.transform.position;
         Assert.Contains(treasure, drops.pickups);
-        // It stops short of its spot, within 2: each step inside 2 slows it down three times.
-        Assert.InRange(spot.y, 1, 3);
+        // It settles on its spot, one above the sea.
+        Assert.Equal(1, spot.y, 0.1f);
         Assert.True(Vector3.Distance(new Vector3(spot.x, 0, spot.z), from) >= 28);
         Host.Run(3.3f);
         Assert.Equal(spot, treasure.transform.position);

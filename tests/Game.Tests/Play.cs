@@ -15,6 +15,7 @@ public static class Play
     public static void Fresh()
     {
         Host.Reset();
+        Host.FrameTime = 1f / 60;
         Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         UnityEngine.Random.InitState(1);
         // As a new start of the program.

@@ -62,6 +62,17 @@ public class WaveTests
         death.invincible = true;
         var seen = new HashSet<GameObject>();
 
+        // A spawn checker brings its enemy once, though slow frames run five physics steps each.
+        var checker = UnityEngine.Object.Instantiate(waves.spawnChecker).GetComponent<SpawnChecker>();
+        checker.enemy = waves.typesOfEnemies[6];
+        checker.spawnRadius = 25;
+        Host.FrameTime = 0.1f;
+        Host.Run(0.3f);
+        Host.FrameTime = 1f / 60;
+        var frigate = Assert.Single(Host.SceneObjects, g => g.name == "Frigate(Clone)");
+        seen.Add(frigate);
+        UnityEngine.Object.Destroy(frigate);
+
         // Wave 1: a round of 2 Sloops, then a round of 3 (once in 20 with a Chaser besides).
         Assert.Equal(5, Spawned(20, 0, 1, seen, rare: 2));
         Assert.Equal("1", Text("WaveNum"));
