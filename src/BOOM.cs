@@ -60,7 +60,7 @@ public class BOOM : MonoBehaviour
         if (source != null)
         {
             GameObject newEffect = Instantiate(effectShoot, transform.position, Quaternion.identity);
-            newEffect.transform.LookAt(cannonRotation.normalized * 50);
+            newEffect.transform.LookAt(transform.position + cannonRotation.normalized * 50);
         }
     }
 

@@ -66,10 +66,10 @@ public class InputManager : MonoBehaviour
                     finalTouchPos = ray.GetPoint(dist);
                 }
 
-                if(touch.fingerId == shootTouchID) {
+                if(touch.fingerId < 2 && touch.fingerId == shootTouchID) {
                     shootPositions.Add(finalTouchPos);
                     shootTouch = touch;
-                    if(touch.phase == TouchPhase.Ended) {
+                    if(touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
                         shootTouch = blankTouch;
                         
                         shootPositions.Clear();
@@ -78,10 +78,10 @@ public class InputManager : MonoBehaviour
                     }
                 }
 
-                if (touch.fingerId == moveTouchID) {
+                if (touch.fingerId < 2 && touch.fingerId == moveTouchID) {
                     movePositions.Add(finalTouchPos);
                     moveTouch = touch;
-                    if (touch.phase == TouchPhase.Ended) {
+                    if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
                         
                         print(Vector2.Distance(movePositions[movePositions.Count-1], movePositions[0]));
 

@@ -220,8 +220,8 @@ public class MapGenerator : MonoBehaviour
     for (int i = 0; i < gameobjects.Length; i++)
     {
       // This keeps the combined mesh under the 16-bit index limit of about 65k vertices. Entries
-      // past the cap stay default in combine.
-      if (numMeshed < 65354)
+      // that would pass the cap stay default in combine.
+      if (numMeshed + gameobjects[i].GetComponent<MeshFilter>().sharedMesh.vertexCount < 65354)
       {
         numMeshed += gameobjects[i].GetComponent<MeshFilter>().sharedMesh.vertexCount;
         combine[i].mesh = gameobjects[i].GetComponent<MeshFilter>().sharedMesh;

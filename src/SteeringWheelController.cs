@@ -25,7 +25,7 @@ public class SteeringWheelController : MonoBehaviour
     void Start()
     {
         waypointHolder = GameObject.FindGameObjectWithTag("WayPoint").transform.parent;
-        wheelLastRot = transform.localRotation.z;
+        wheelLastRot = transform.localRotation.eulerAngles.z;
         im = GameObject.Find("Managers").GetComponent<InputManager>();
     }
 

@@ -393,11 +393,12 @@ public class UpgradeManager : MonoBehaviour {
 			// APPLY EFFECT
 
 		if (up.title == carpenter.title) {
-			// Adds two lives, then raises the cap to match. For example, 3 of 4 becomes 5 of 5.
+			// Adds two lives, then raises the cap to match if they pass it. For example, 3 of 4
+			// becomes 5 of 5, and 1 of 4 becomes 3 of 4.
 			// Only the icon at the new cap index is enabled.
 			player.GetComponent<PlayerDeath>().lives++;
 			player.GetComponent<PlayerDeath>().lives++;
-			player.GetComponent<PlayerDeath>().maxLives = player.GetComponent<PlayerDeath>().lives;
+			player.GetComponent<PlayerDeath>().maxLives = Mathf.Max(player.GetComponent<PlayerDeath>().maxLives, player.GetComponent<PlayerDeath>().lives);
 			GameObject.Find("Health Circle").transform.GetChild(player.GetComponent<PlayerDeath>().maxLives - 1).GetComponent<Image>().enabled = true;
 		}
 		if (up.title == captain.title) { // projectile speeds in fire2, movement in playerMovement

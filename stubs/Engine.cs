@@ -450,7 +450,7 @@ namespace UnityEngine
     }
 
     public enum KeyCode { A, D, W, X, Z }
-    public enum TouchPhase { Began, Moved, Ended }
+    public enum TouchPhase { Began, Moved, Ended, Canceled }
 
     public struct Touch
     {

@@ -285,6 +285,7 @@ namespace UnityEngine
         public static float Pow(float f, float p) => MathF.Pow(f, p);
         // Halfway values go to the even integer, as in Unity.
         public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static int Max(int a, int b) => Math.Max(a, b);
 
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Clamp01(float value) => value < 0f ? 0f : value > 1f ? 1f : value;
